@@ -1,0 +1,5 @@
+namespace JelloCar.JelloPhysicsUtils
+{
+    // Placeholder until the level screen's issue.
+    class Car { }
+}

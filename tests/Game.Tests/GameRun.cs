@@ -1,0 +1,72 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Microsoft.Xna.Framework;
+using Xunit;
+
+// The game's state is static, so no two tests run at once.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace JelloCar.Tests
+{
+    /// <summary>
+    /// The real Game1, run with a key script on standard input (one line a frame); it calls
+    /// onFrame after each Update and stops itself 600 frames past the script's end, for a
+    /// run that would not end.
+    /// </summary>
+    class GameRun : Game1
+    {
+        public const int TitleReady = 80;
+
+        public Action onFrame = () => { };
+        public int Frames;
+        int mFrameLimit;
+
+        public static string Blank(int frames)
+        {
+            return Hold("", frames);
+        }
+
+        public static string Hold(string keys, int frames)
+        {
+            return string.Concat(Enumerable.Repeat(keys + "\n", frames));
+        }
+
+        /// <summary>
+        /// Runs the script through to the game's end and returns its log.
+        /// </summary>
+        public string run(string script)
+        {
+            mFrameLimit = script.Count(c => c == '\n') + 600;
+            StringWriter log = new StringWriter();
+            TextWriter console = Console.Out;
+            Console.SetIn(new StringReader(script));
+            Console.SetOut(log);
+            try
+            {
+                using (this) Run();
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+            Assert.True(Frames < mFrameLimit, "the game did not end by itself:\n" + log);
+            return log.ToString();
+        }
+
+        public static void deleteSave()
+        {
+            File.Delete(GameSaveSettings.SaveFilePath);
+        }
+
+        protected override void Update(GameTime gameTime)
+        {
+            base.Update(gameTime);
+            Frames++;
+            onFrame();
+            if (Frames >= mFrameLimit)
+                Exit();
+        }
+    }
+}

@@ -43,6 +43,10 @@ namespace JelloPhysics
         public Vector2 DerivedPosition { get; private set; }
         public Vector2 DerivedVelocity { get; private set; }
         public float DerivedAngle { get; private set; }
+        /// <summary>
+        /// How fast the body turns, in radians a second, counter-clockwise.
+        /// </summary>
+        public float DerivedOmega { get; private set; }
         public Vector2 AABBMin { get; private set; }
         public Vector2 AABBMax { get; private set; }
 
@@ -58,16 +62,20 @@ namespace JelloPhysics
                 center += pm.Position / mPointMasses.Count;
                 velocity += pm.Velocity / mPointMasses.Count;
             }
-            float turn = 0;
+            float turn = 0, spin = 0, spread = 0;
             for (int i = 0; i < mPointMasses.Count; i++)
             {
                 Vector2 rest = rotate(mBaseShape[i], DerivedAngle);
                 Vector2 now = mPointMasses[i].Position - center;
-                turn += (float)Math.Atan2(rest.X * now.Y - rest.Y * now.X, Vector2.Dot(rest, now)) / mPointMasses.Count;
+                Vector2 moving = mPointMasses[i].Velocity - velocity;
+                turn += (float)Math.Atan2(cross(rest, now), Vector2.Dot(rest, now)) / mPointMasses.Count;
+                spin += cross(now, moving);
+                spread += now.LengthSquared();
             }
             DerivedPosition = center;
             DerivedVelocity = velocity;
             DerivedAngle += turn;
+            DerivedOmega = spin / spread;
         }
 
         public void updateAABB(float elapsed, bool forceUpdate)
@@ -86,15 +94,16 @@ namespace JelloPhysics
 
         /// <summary>
         /// The shape springs: each point toward its place in the rest shape, damped against the
-        /// body's own velocity.
+        /// motion it would have if the body moved and turned as a solid.
         /// </summary>
         public void accumulateInternalForces()
         {
             for (int i = 0; i < mPointMasses.Count; i++)
             {
                 PointMass pm = mPointMasses[i];
-                Vector2 target = DerivedPosition + rotate(mBaseShape[i], DerivedAngle);
-                pm.Force += (target - pm.Position) * ShapeSpringK - (pm.Velocity - DerivedVelocity) * ShapeSpringDamp;
+                Vector2 arm = rotate(mBaseShape[i], DerivedAngle);
+                Vector2 solid = DerivedVelocity + new Vector2(-arm.Y, arm.X) * DerivedOmega;
+                pm.Force += (DerivedPosition + arm - pm.Position) * ShapeSpringK - (pm.Velocity - solid) * ShapeSpringDamp;
             }
         }
 
@@ -142,6 +151,11 @@ namespace JelloPhysics
                 }
             }
             return best;
+        }
+
+        static float cross(Vector2 a, Vector2 b)
+        {
+            return a.X * b.Y - a.Y * b.X;
         }
 
         static Vector2 rotate(Vector2 v, float angle)

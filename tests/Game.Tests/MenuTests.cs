@@ -37,12 +37,12 @@ namespace JelloCar.Tests
                     chosen.Add(level);
             };
             game.run(GameRun.Blank(GameRun.TitleReady) + "Right\n\nRight\n\nRight\n\nEscape\n");
-            Assert.Equal(new[] { "hill.scene", "gap.scene", "hill.scene", "gap.scene" }, chosen);
+            Assert.Equal(new[] { "hill.scene", "bumps.scene", "hill.scene", "bumps.scene" }, chosen);
 
             // The next start opens on the level chosen, and so leaves it in the save.
             new GameRun().run(GameRun.Blank(GameRun.TitleReady) + "Escape\n");
-            Assert.Equal("gap.scene", GameSaveSettings.Settings.SelectedLevel);
-            Assert.Contains("<SelectedLevel>gap.scene</SelectedLevel>", File.ReadAllText(GameSaveSettings.SaveFilePath));
+            Assert.Equal("bumps.scene", GameSaveSettings.Settings.SelectedLevel);
+            Assert.Contains("<SelectedLevel>bumps.scene</SelectedLevel>", File.ReadAllText(GameSaveSettings.SaveFilePath));
         }
 
         [Fact]

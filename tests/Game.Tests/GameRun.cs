@@ -12,8 +12,8 @@ namespace JelloCar.Tests
 {
     /// <summary>
     /// The real Game1, run with a key script on standard input (one line a frame); it calls
-    /// onFrame after each Update and stops itself 600 frames past the script's end, for a
-    /// run that would not end.
+    /// onFrame after each Update, with the log so far in Log, and stops itself 600 frames past
+    /// the script's end, for a run that would not end.
     /// </summary>
     class GameRun : Game1
     {
@@ -21,6 +21,7 @@ namespace JelloCar.Tests
 
         public Action onFrame = () => { };
         public int Frames;
+        public StringWriter Log = new StringWriter();
         int mFrameLimit;
 
         public static string Blank(int frames)
@@ -39,10 +40,9 @@ namespace JelloCar.Tests
         public string run(string script)
         {
             mFrameLimit = script.Count(c => c == '\n') + 600;
-            StringWriter log = new StringWriter();
             TextWriter console = Console.Out;
             Console.SetIn(new StringReader(script));
-            Console.SetOut(log);
+            Console.SetOut(Log);
             try
             {
                 using (this) Run();
@@ -51,8 +51,8 @@ namespace JelloCar.Tests
             {
                 Console.SetOut(console);
             }
-            Assert.True(Frames < mFrameLimit, "the game did not end by itself:\n" + log);
-            return log.ToString();
+            Assert.True(Frames < mFrameLimit, "the game did not end by itself:\n" + Log);
+            return Log.ToString();
         }
 
         public static void deleteSave()

@@ -102,6 +102,7 @@ namespace JelloCar {
         /// all content.
         /// </summary>
         protected override void UnloadContent() {
+            SoundManager.Shutdown();
         }
 
         /// <summary>

@@ -13,8 +13,8 @@ namespace JelloPhysics
         List<PointMass> mPointMasses = new List<PointMass>();
         List<Vector2> mBaseShape = new List<Vector2>();
 
-        public float ShapeSpringK = 300.0f;
-        public float ShapeSpringDamp = 15.0f;
+        const float ShapeSpringK = 300.0f;
+        const float ShapeSpringDamp = 15.0f;
 
         /// <summary>
         /// shape: the outline's points, placed at position and turned by angle (radians).

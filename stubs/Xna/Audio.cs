@@ -5,7 +5,7 @@ using System.IO;
 
 namespace Microsoft.Xna.Framework.Audio
 {
-    public enum AudioStopOptions { AsAuthored, Immediate }
+    public enum AudioStopOptions { Immediate }
 
     public class AudioEngine : IDisposable
     {
@@ -34,13 +34,14 @@ namespace Microsoft.Xna.Framework.Audio
     /// </summary>
     public class Cue : IDisposable
     {
-        public bool IsPlaying { get; private set; }
+        bool playing;
+
         public bool IsPaused { get; private set; }
 
-        public void Play() { IsPlaying = true; }
-        public void Pause() { IsPaused = IsPlaying; }
+        public void Play() { playing = true; }
+        public void Pause() { IsPaused = playing; }
         public void Resume() { IsPaused = false; }
-        public void Stop(AudioStopOptions options) { IsPlaying = IsPaused = false; }
+        public void Stop(AudioStopOptions options) { playing = IsPaused = false; }
         public void SetVariable(string name, float value) { }
         public void Dispose() { }
     }

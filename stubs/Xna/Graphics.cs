@@ -12,7 +12,7 @@ namespace Microsoft.Xna.Framework.Graphics
     public enum SurfaceFormat { Color }
     public enum MultiSampleType { None }
     public enum TextureUsage { None }
-    public enum SpriteBlendMode { None, AlphaBlend }
+    public enum SpriteBlendMode { None }
     public enum SpriteSortMode { Deferred }
     public enum SaveStateMode { None }
     public enum SpriteEffects { None, FlipHorizontally }
@@ -107,8 +107,6 @@ namespace Microsoft.Xna.Framework.Graphics
 
     public class EffectTechnique
     {
-        internal EffectTechnique(string name) { Name = name; }
-        public string Name { get; private set; }
         public List<EffectPass> Passes { get; } = new List<EffectPass> { new EffectPass() };
     }
 
@@ -123,7 +121,7 @@ namespace Microsoft.Xna.Framework.Graphics
             foreach (Match m in Regex.Matches(source, @"^\s*(?:uniform\s+)?(?:float\d?|texture)\s+(\w+)", RegexOptions.Multiline))
                 Parameters.items[m.Groups[1].Value] = new EffectParameter();
             foreach (Match m in Regex.Matches(source, @"^\s*technique\s+(\w+)", RegexOptions.Multiline))
-                Techniques.items[m.Groups[1].Value] = new EffectTechnique(m.Groups[1].Value);
+                Techniques.items[m.Groups[1].Value] = new EffectTechnique();
         }
 
         public EffectParameterCollection Parameters { get; } = new EffectParameterCollection();

@@ -36,6 +36,7 @@ namespace JelloCar.Tests
             string log = new GameRun().run(PlayFirstLevel + "Escape\n\nEscape\n");
             Assert.Contains("swapScreen - Screen_Title for Screen_Game", log);
             Assert.Contains("pushScreen - Screen_Finish", log);
+            Assert.Contains("popScreen - Screen_Finish\nScreenManager::swapScreen - Screen_Game for Screen_Title\n", log);
             float time = ReplayManager.TotalTime;
             Assert.InRange(time, 5.0f, DriveFrames / 60.0f);
             Assert.Equal("hill.scene", GameSaveSettings.Settings.SelectedLevel);

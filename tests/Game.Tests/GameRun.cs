@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Microsoft.Xna.Framework;
 using Xunit;
 
@@ -53,6 +54,14 @@ namespace JelloCar.Tests
             }
             Assert.True(Frames < mFrameLimit, "the game did not end by itself:\n" + Log);
             return Log.ToString();
+        }
+
+        /// <summary>
+        /// How many times the log so far holds text.
+        /// </summary>
+        public int count(string text)
+        {
+            return Regex.Matches(Log.ToString(), Regex.Escape(text)).Count;
         }
 
         public static void deleteSave()

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Text.RegularExpressions;
 using System.Xml;
 using JelloCar.Utility;
 using Xunit;
@@ -23,11 +22,6 @@ namespace JelloCar.Tests
         public LevelTests()
         {
             GameRun.deleteSave();
-        }
-
-        static int count(string log, string text)
-        {
-            return Regex.Matches(log, Regex.Escape(text)).Count;
         }
 
         [Fact]
@@ -58,9 +52,10 @@ namespace JelloCar.Tests
         [Fact]
         public void XOnTheFinishScreenRunsTheNextLevelButNotPastTheLast()
         {
-            string log = new GameRun().run(PlayFirstLevel + "X\n" + GameRun.Hold("Right", DriveFrames) + "X\n\nEscape\n\nEscape\n");
-            Assert.Equal(1, count(log, "swapScreen - Screen_Game for Screen_Game"));
-            Assert.Equal(2, count(log, "pushScreen - Screen_Finish"));
+            GameRun game = new GameRun();
+            game.run(PlayFirstLevel + "X\n" + GameRun.Hold("Right", DriveFrames) + "X\n\nEscape\n\nEscape\n");
+            Assert.Equal(1, game.count("swapScreen - Screen_Game for Screen_Game"));
+            Assert.Equal(2, game.count("pushScreen - Screen_Finish"));
             Assert.Equal("bumps.scene", GameSaveSettings.Settings.SelectedLevel);
             Assert.True(GameSaveSettings.getRecordTime("bumps.scene") > TimeSpan.Zero);
         }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Text.RegularExpressions;
 using System.Xml;
 using JelloPhysics;
 using Microsoft.Xna.Framework;
@@ -22,11 +21,6 @@ namespace JelloCar.Tests
             GameRun.deleteSave();
         }
 
-        static int count(GameRun game, string text)
-        {
-            return Regex.Matches(game.Log.ToString(), Regex.Escape(text)).Count;
-        }
-
         [Fact]
         public void TheRunsReplayScrubsForwardAndBackThenEscapeReturnsToTheFinishScreen()
         {
@@ -34,7 +28,7 @@ namespace JelloCar.Tests
             GameRun game = new GameRun();
             game.onFrame = () =>
             {
-                if (ReplayManager.RecordState == ReplayManager.RecordMode.Playing && count(game, "popScreen - Screen_Replay") == 0)
+                if (ReplayManager.RecordState == ReplayManager.RecordMode.Playing && game.count("popScreen - Screen_Replay") == 0)
                     times.Add(ReplayManager.CurrentTime);
             };
             string log = game.run(LevelTests.PlayFirstLevel + "Space\n" + GameRun.Hold("Right", 90) + GameRun.Hold("Left", 150) + "Escape\n\n\nEscape\n\nEscape\n");
@@ -55,7 +49,7 @@ namespace JelloCar.Tests
             GameRun game = new GameRun();
             game.onFrame = () =>
             {
-                int shown = count(game, "pushScreen - Screen_Prompt"), closed = count(game, "popScreen - Screen_Prompt");
+                int shown = game.count("pushScreen - Screen_Prompt"), closed = game.count("popScreen - Screen_Prompt");
                 if (shown > shownAt.Count)
                 {
                     shownAt.Add(ReplayManager.CurrentTime);

@@ -65,9 +65,8 @@ namespace Microsoft.Xna.Framework
             TimeSpan frameStart = TimeSpan.Zero;
             while (!exitRequested)
             {
-                TimeSpan wait = TimeSpan.FromMilliseconds(17) - (clock.Elapsed - frameStart);
-                if (wait > TimeSpan.Zero)
-                    Thread.Sleep(wait);
+                while (clock.Elapsed - frameStart < TimeSpan.FromMilliseconds(17))
+                    Thread.Sleep(1);
                 TimeSpan now = clock.Elapsed;
                 GameTime time = new GameTime(now - frameStart);
                 frameStart = now;

@@ -125,7 +125,7 @@ namespace JelloCar
                     {
                         // At or past the last pair, both bounds clamp to the last key; this also
                         // ends the walk when the time exceeds the recording.
-                        if (mKeyframes[mKeyframes.Count - 1].time >= currenttime)
+                        if (mKeyframes[mKeyframes.Count - 1].time <= currenttime)
                         {
                             lower = higher = mKeyframes.Count - 1;
                             break;

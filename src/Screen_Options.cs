@@ -112,6 +112,7 @@ namespace JelloCar{
 			batch.Draw( mLogo, ScreenCoord.toRectangle(new ScreenCoord(new Vector2(0.3f, 0.1f), wavevec), new ScreenCoord(new Vector2(0.7f, 0.25f), wavevec)),
 				Color.YellowGreen );
 			batch.End();
+			batch.Dispose();
 
 			mFont.begin();
 			// A single glyph drawn by the texture font, used as a button icon beside the label.

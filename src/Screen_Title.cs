@@ -291,7 +291,7 @@ namespace JelloCar
 
         public override void draw(GraphicsDevice device)
         {
-            // A new SpriteBatch is created on every draw call.
+            // A new SpriteBatch is created on every draw call and disposed at its end.
             SpriteBatch b = new SpriteBatch(device);
             b.Begin();
 
@@ -345,6 +345,7 @@ namespace JelloCar
             b.Draw(mArrow, arrowRect, null, Color.White, 0.0f, Vector2.Zero, SpriteEffects.None, 0.0f);
 
             b.End();
+            b.Dispose();
 
             mFont.begin();
 

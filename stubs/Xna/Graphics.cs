@@ -143,7 +143,7 @@ namespace Microsoft.Xna.Framework.Graphics
         public EffectTechnique this[string name] { get { EffectTechnique t; items.TryGetValue(name, out t); return t; } }
     }
 
-    public class SpriteBatch
+    public class SpriteBatch : IDisposable
     {
         public SpriteBatch(GraphicsDevice graphicsDevice) { }
         public void Begin() { }
@@ -152,5 +152,6 @@ namespace Microsoft.Xna.Framework.Graphics
         public void Draw(Texture2D texture, Rectangle destinationRectangle, Color color) { }
         public void Draw(Texture2D texture, Rectangle destinationRectangle, Rectangle? sourceRectangle, Color color, float rotation, Vector2 origin, SpriteEffects effects, float layerDepth) { }
         public void End() { }
+        public void Dispose() { }
     }
 }

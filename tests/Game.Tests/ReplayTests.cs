@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using System.Xml;
 using JelloPhysics;
 using Microsoft.Xna.Framework;
@@ -120,6 +121,12 @@ namespace JelloCar.Tests
             Assert.Equal(new Vector2(2, 1), bodies[0].getPointMass(0).Position);
             Assert.Equal(new Vector2(1, 0), bodies[0].getPointMass(1).Position);
             Assert.Equal(ReplayManager.RecordMode.Playing, ReplayManager.RecordState);
+
+            // Past its last keyframe, a body holds it.
+            SoftBodyReplay replay = new SoftBodyReplay(bodies[0]);
+            replay.buildFromXml((XmlElement)doc.DocumentElement.FirstChild);
+            Assert.True(Task.Run(() => replay.setTime(1.0f, 1.5f)).Wait(5000));
+            Assert.Equal(new Vector2(4, 2), bodies[0].getPointMass(0).Position);
             File.Delete(file);
         }
 

@@ -109,7 +109,7 @@ namespace JelloCar
         /// Loads a file onto the objects already registered, matching them by position in the list,
         /// not by name.
         /// </summary>
-        public static void overwriteWithFileDate(string filename)
+        public static void overwriteWithFileData(string filename)
         {
             System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
             // No resolver, so external entities and DTDs in the file are not fetched.

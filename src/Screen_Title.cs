@@ -176,7 +176,7 @@ namespace JelloCar
                     rscreen.ReturnMenu = Screen_Replay.ReturnTo.TitleScreen;
                     rscreen.Music = SoundManager.getSound("Music");
                     ScreenManager.pushScreen(rscreen, graphicsDevice, content);
-                    ReplayManager.overwriteWithFileDate(FileFinder.getFullPathTo("Assets/tutorial_replay.xml"));
+                    ReplayManager.overwriteWithFileData(FileFinder.getFullPathTo("Assets/tutorial_replay.xml"));
 
                     return true;
                 }

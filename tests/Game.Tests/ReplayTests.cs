@@ -114,7 +114,7 @@ namespace JelloCar.Tests
             ReplayManager.reset();
             foreach (Body body in bodies)
                 ReplayManager.addReplayObject(new SoftBodyReplay(body));
-            ReplayManager.overwriteWithFileDate(file);
+            ReplayManager.overwriteWithFileData(file);
             Assert.Equal(1.0f, ReplayManager.TotalTime);
 
             ReplayManager.playbackSetTime(0.75f);
@@ -146,7 +146,7 @@ namespace JelloCar.Tests
             prompts.AppendChild(key);
             doc.DocumentElement.AppendChild(prompts);
             doc.Save(file);
-            ReplayManager.overwriteWithFileDate(file);
+            ReplayManager.overwriteWithFileData(file);
             File.Delete(file);
 
             List<float> steps = new List<float> { 0.5f, 1.0f, 1.5f, 0.5f, 0.9f };

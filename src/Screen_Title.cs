@@ -94,7 +94,7 @@ namespace JelloCar
             
             FullScreenSketch.resetTime();
             FullScreenSketch.Mode = FullScreenSketch.GameMode.Menu;
-            lastPadState = GamePad.GetState(0);
+            lastPadState = GamePad.GetState(PlayerIndex.One);
             lastKeyState = Keyboard.GetState();
 
             music = SoundManager.getSound("TitleMusic");
@@ -120,7 +120,7 @@ namespace JelloCar
                 if (FullScreenSketch.Time == 0.0f)
                     toggleLevel(0);
 
-                GamePadState g = GamePad.GetState(0);
+                GamePadState g = GamePad.GetState(PlayerIndex.One);
                 KeyboardState k = Keyboard.GetState();
 
                 // The font is rebuilt whenever the pad connection flips either way, connect or

@@ -122,7 +122,7 @@ namespace JelloCar {
             }
 
             // Build seconds from whole seconds plus milliseconds, e.g. 0 s and 16 ms gives 0.016.
-            float elapsedSec = (float)(gameTime.ElapsedRealTime.Seconds + (gameTime.ElapsedRealTime.Milliseconds / 1000.0f));
+            float elapsedSec = gameTime.ElapsedRealTime.Seconds + (gameTime.ElapsedRealTime.Milliseconds / 1000.0f);
             // Cap the step at 1/60 s, so a 0.25 s stall advances the screens by only about 0.0167
             // s and the game slows down instead of taking one large step.
             elapsedSec = MathHelper.Clamp(elapsedSec, 0.0f, 1.0f/60.0f);

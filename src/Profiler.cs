@@ -83,7 +83,7 @@ namespace JelloCar {
 
             public float AverageMS {
                 // Total divided by calls, e.g. 50 ms over 20 calls gives 2.5 ms.
-                get { return (float)mStopwatch.ElapsedMilliseconds / (float)mCallCount; }
+                get { return (float)mStopwatch.ElapsedMilliseconds / mCallCount; }
             }
 
             Stopwatch mStopwatch = new Stopwatch();

@@ -108,7 +108,7 @@ namespace JelloCar{
 			SpriteBatch batch = new SpriteBatch(device);
 			batch.Begin();
 			// The logo wobbles with a sine/cosine offset driven by the sketch time.
-			Vector2 wavevec = new Vector2( (float)Math.Sin((double)(FullScreenSketch.Time*50.0f)), (float)Math.Cos((double)(FullScreenSketch.Time * 50.0f)) );
+			Vector2 wavevec = new Vector2( (float)Math.Sin(FullScreenSketch.Time*50.0f), (float)Math.Cos(FullScreenSketch.Time * 50.0f) );
 			batch.Draw( mLogo, ScreenCoord.toRectangle(new ScreenCoord(new Vector2(0.3f, 0.1f), wavevec), new ScreenCoord(new Vector2(0.7f, 0.25f), wavevec)),
 				Color.YellowGreen );
 			batch.End();
@@ -117,26 +117,26 @@ namespace JelloCar{
 			mFont.begin();
 			// A single glyph drawn by the texture font, used as a button icon beside the label.
 			string str = "$";
-			wavevec = new Vector2(  (float)Math.Sin( (double)(FullScreenSketch.Time*90.0f) ), (float)Math.Cos( (double)(FullScreenSketch.Time*8.0f) )  );
+			wavevec = new Vector2(  (float)Math.Sin( FullScreenSketch.Time*90.0f ), (float)Math.Cos( FullScreenSketch.Time*8.0f )  );
 			mFont.drawString( ref str, ScreenCoord.toScreen( new ScreenCoord(0.3f, 0.60f, wavevec.X, wavevec.Y) ),
 				ScreenCoord.ResConvertFactor*new Vector2(1.00f, 1.00f),
 				Color.White );
 			str = "Toggle Visual Style";
-			wavevec = new Vector2( (float)Math.Sin( (double)(FullScreenSketch.Time*90.0f) ), (float)Math.Cos( (double)(FullScreenSketch.Time*8.0f) ) );
+			wavevec = new Vector2( (float)Math.Sin( FullScreenSketch.Time*90.0f ), (float)Math.Cos( FullScreenSketch.Time*8.0f ) );
 			mFont.drawString( ref str, ScreenCoord.toScreen( new ScreenCoord(0.45f, 0.60f, wavevec.X, wavevec.Y) ), ScreenCoord.ResConvertFactor*new Vector2(1.00f,1.00f),
                 FullScreenSketch.TextColor);
 			// Shows the name of the currently selected style under the label.
 			str = fullScreenTechniques[selectedEffect];
-			wavevec = new Vector2( (float)Math.Sin( (double)(FullScreenSketch.Time*90.0f) ), (float)Math.Cos( (double)(FullScreenSketch.Time*8.0f) ) );
+			wavevec = new Vector2( (float)Math.Sin( FullScreenSketch.Time*90.0f ), (float)Math.Cos( FullScreenSketch.Time*8.0f ) );
 			mFont.drawString( ref str, ScreenCoord.toScreen( new ScreenCoord(0.45f, 0.66f, wavevec.X, wavevec.Y) ), ScreenCoord.ResConvertFactor*new Vector2(0.75f,0.80f),
 				Color.Red );
 			str = "~";
-			wavevec = new Vector2(  (float)Math.Sin( (double)(FullScreenSketch.Time*-10.0f) ), (float)Math.Cos( (double)(FullScreenSketch.Time*-50.0f) )  );
+			wavevec = new Vector2(  (float)Math.Sin( FullScreenSketch.Time*-10.0f ), (float)Math.Cos( FullScreenSketch.Time*-50.0f )  );
 			mFont.drawString( ref str, ScreenCoord.toScreen( new ScreenCoord(0.3f, 0.80f, wavevec.X, wavevec.Y) ),
 				ScreenCoord.ResConvertFactor*new Vector2(1.00f, 1.00f),
 				Color.White );
 			str = "BACK";
-			wavevec = new Vector2(	(float)Math.Sin( (double)(FullScreenSketch.Time*90.0f) ), (float)Math.Cos( (double)(FullScreenSketch.Time*8.0f) )  );
+			wavevec = new Vector2(	(float)Math.Sin( FullScreenSketch.Time*90.0f ), (float)Math.Cos( FullScreenSketch.Time*8.0f )  );
 			mFont.drawString(ref str, ScreenCoord.toScreen( new ScreenCoord(0.45f, 0.80f, wavevec.X, wavevec.Y) ), ScreenCoord.ResConvertFactor*new Vector2(1.00f,1.00f),
                 FullScreenSketch.TextColor);
 			mFont.end();

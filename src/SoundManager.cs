@@ -16,8 +16,7 @@ namespace JelloCar
 
         public static Cue getSound( string name )
         {
-            Cue c = soundbank.GetCue(name);
-            return c;
+            return soundbank.GetCue(name);
         }
 
         public static void Play( string name )

@@ -238,8 +238,8 @@ namespace JelloCar {
             int ms = (int)((currentTime - (minutes * 60) - seconds)*1000.0f);
             TimeSpan ts = new TimeSpan(0, 0, minutes, seconds, ms);
             // The timer is shown as minutes.seconds.milliseconds.
-            string playbackInstructions2 = ts.Minutes.ToString("00") + "." + ts.Seconds.ToString("00") + "." + ts.Milliseconds.ToString("000").Substring(0, 3);
-            mFont.drawString(ref playbackInstructions2, ScreenCoord.toScreen(new ScreenCoord(0.66f, 0.2f)), new Vector2(1.2f, 1.2f) * ScreenCoord.ResConvertFactor, FullScreenSketch.TextColor);
+            string timerText = ts.Minutes.ToString("00") + "." + ts.Seconds.ToString("00") + "." + ts.Milliseconds.ToString("000").Substring(0, 3);
+            mFont.drawString(ref timerText, ScreenCoord.toScreen(new ScreenCoord(0.66f, 0.2f)), new Vector2(1.2f, 1.2f) * ScreenCoord.ResConvertFactor, FullScreenSketch.TextColor);
             mFont.end();
         }
 

@@ -1,6 +1,6 @@
 #region File Description
 //-----------------------------------------------------------------------------
-// GameScreenBase.cs
+// GameScreen.cs
 //
 // Abstract base class for many gamestate screens in the game.
 // Lets you load content with a nice control flow
